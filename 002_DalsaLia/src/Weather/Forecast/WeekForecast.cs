@@ -90,4 +90,51 @@ namespace DalsaLia.Weather.Forecast
         }
 
     }
+
+    /// <summary>
+    /// One city of the weekly forecast with its entries in document order.
+    /// </summary>
+    public class WeekForecastLocation
+    {
+        private string _city;
+        private string _cityName;
+        private string _province;
+        private string _provinceName;
+        private List<WeekForecastData> _data;
+
+        public string City
+        {
+            get { return _city; }
+            set { _city = value; }
+        }
+
+        public string CityName
+        {
+            get { return _cityName; }
+            set { _cityName = value; }
+        }
+
+        public string Province
+        {
+            get { return _province; }
+            set { _province = value; }
+        }
+
+        public string ProvinceName
+        {
+            get { return _provinceName; }
+            set { _provinceName = value; }
+        }
+
+        public List<WeekForecastData> Data
+        {
+            get { return _data; }
+            set { _data = value; }
+        }
+
+        public WeekForecastLocation()
+        {
+            _data = new List<WeekForecastData>();
+        }
+    }
 }
