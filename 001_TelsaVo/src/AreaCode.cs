@@ -1,5 +1,4 @@
 using DalsaLia.Utils;
-using DalsaLia.Parser;
 
 namespace TelsaVo
 {

@@ -989,12 +989,12 @@ namespace TelsaVo {
 					            favoriteAreaCode.Y + ".xml");
 					File.Delete(repositaryPath + @"\Cache\Forecast\dfs\vsdfs_" + favoriteAreaCode.X + "_" +
 					            favoriteAreaCode.Y + ".xml");
-					Config.SaveConfig();
 				}
 				catch (Exception e) {
 					Console.WriteLine(e.StackTrace);
 				}
 			}
+			Config.SaveConfig();
 		}
 
 		public void LocationUpdated() {
@@ -1010,7 +1010,7 @@ namespace TelsaVo {
 				Microsoft.WindowsCE.Forms.Message message = Microsoft.WindowsCE.Forms.Message.Create(
 					splashScreenHandle, 2, IntPtr.Zero, IntPtr.Zero);
 				Microsoft.WindowsCE.Forms.MessageWindow.SendMessage(ref message);
-				Win32APIs.ShowWindow(splashScreenHandle, Win32APIs.SW_HIDE);
+				Win32APIs.ShowWindow(splashScreenHandle, (int) ShowWindowFlags.SW_HIDE);
 				splashScreenHandle = IntPtr.Zero;
 			}
 

@@ -99,7 +99,7 @@ namespace TelsaVo.UI
                     // The text is centred from its measured size. For example, a client width of
                     // 100 and a text width of 40 draw the text at x 30.
                     SizeF stringSize = g.MeasureString(Text, base.Font);
-                    g.DrawString(Text, base.Font, new SolidBrush(base.ForeColor),
+                    g.DrawString(Text, base.Font, new SolidBrush(TextColor),
                                     ( this.ClientSize.Width - stringSize.Width ) /2.0f, 
                                     ( this.ClientSize.Height - stringSize.Height )/2.0f);
                 }
@@ -113,6 +113,12 @@ namespace TelsaVo.UI
                     g.DrawRectangle(borderPen, 0, 0,
                         this.ClientSize.Width-1, this.ClientSize.Height -1);
                 }
+        }
+
+        // 글자 색상
+        protected virtual System.Drawing.Color TextColor
+        {
+            get { return base.ForeColor; }
         }
 
         /// <summary>

@@ -1,9 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DalsaLia.Locations;
 using DalsaLia.Utils;
-using TelsaVo.UI.Images;
+using Images = TelsaVo.UI;
 
 namespace TelsaVo.UI
 {

@@ -3,7 +3,6 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 using DalsaLia;
-using DalsaLia.Data;
 using DalsaLia.Utils;
 using TelsaVo.Native;
 using Microsoft.WindowsMobile.Samples.Location;
