@@ -1308,14 +1308,15 @@ namespace TelsaVo.UI
 
                         if (hasSnow)
                         {
-                            currentHeight = (int)((double)unit * .75);
-                            g.DrawLine(lightBluePen, currentLeft, currentTop, currentLeft, currentTop + currentHeight);
-                            g.DrawLine(lightBluePen, currentLeft, currentTop + currentHeight, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), currentTop + currentHeight);
-                            g.DrawLine(lightBluePen, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), currentTop, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), currentTop + currentHeight);
+                            // 적설량 칸은 강수량 칸 바로 아래 줄
+                            int snowTop = currentTop + currentHeight;
+                            g.DrawLine(lightBluePen, currentLeft, snowTop, currentLeft, snowTop + currentHeight);
+                            g.DrawLine(lightBluePen, currentLeft, snowTop + currentHeight, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), snowTop + currentHeight);
+                            g.DrawLine(lightBluePen, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), snowTop, currentLeft + cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]), snowTop + currentHeight);
 
-                            label = WeatherUtils.MakeR12Kor(d.S12);
+                            label = WeatherUtils.MakeS12Kor(d.S12);
                             adrSize = g.MeasureString(label, defaultSmallFont);
-                            g.DrawString(label, defaultSmallFont, nearWhiteBrush, currentLeft + (cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]) - adrSize.Width) / 2, currentTop + (currentHeight - adrSize.Height) / 2);
+                            g.DrawString(label, defaultSmallFont, nearWhiteBrush, currentLeft + (cellWidth * (rainTermEndIndexes[tempIndex] - rainTermBeginIndexes[tempIndex]) - adrSize.Width) / 2, snowTop + (currentHeight - adrSize.Height) / 2);
                         }
                         tempIndex++;
                     }
