@@ -29,7 +29,7 @@ build: stubs-native
 	$(DOTNET) build tests/Tests.csproj -nologo -v q
 
 test: build
-	$(call with_server,$(XVFB) mono $(XUNIT) Tests.dll,$(TESTS))
+	$(call with_server,$(XVFB) mono $(XUNIT) Tests.dll -noshadow,$(TESTS))
 
 run: build
 	$(call with_server,mono TelsaVo.exe $(ARGS),$(APP))
