@@ -26,9 +26,9 @@ include stubs/stubs.mk
 
 build: stubs-native
 	$(DOTNET) build 001_TelsaVo/TelsaVo.csproj -nologo -v q
-	$(DOTNET) build tests/Tests.csproj -nologo -v q
 
-test: build
+test: stubs-native
+	$(DOTNET) build tests/Tests.csproj -nologo -v q
 	$(call with_server,$(XVFB) mono $(XUNIT) Tests.dll -noshadow,$(TESTS))
 
 run: build
