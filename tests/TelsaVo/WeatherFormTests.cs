@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DalsaLia.Weather.Forecast;
+using DalsaLia.Weather.Observe;
 using DalsaLia.Weather.Warn;
 using TelsaVo;
 using TelsaVo.UI;
@@ -29,6 +32,20 @@ namespace Tests.TelsaVo
         private static bool Visible(object control)
         {
             return ((Control)control).Visible;
+        }
+
+        private static string Saved(App app, string xpath)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(app.ConfigPath);
+            return doc.SelectSingleNode(xpath).InnerText;
+        }
+
+        private static string Area(int x, int y, string code, string gugun, string dong)
+        {
+            return "<area><x>" + x + "</x><y>" + y + "</y><code>" + code + "</code><sido>서울특별시</sido><gugun>" + gugun
+                + "</gugun><dong>" + dong + "</dong><address>서울 " + gugun + " " + dong + "</address><stnId>108</stnId>"
+                + "<weekForecastCode>109/11B00000/11B10101</weekForecastCode></area>";
         }
 
         [Fact]
@@ -118,6 +135,130 @@ namespace Tests.TelsaVo
                 Assert.Equal(shared, File.Exists(dfs));
                 Assert.False(Visible(app.Find("removeButton2")));
                 Assert.Empty(app.Messages);
+            });
+        }
+
+        [Fact]
+        public void CityWeather_ShowsTheChosenStationUntilAnAreaTabIsChosen()
+        {
+            App.Run(App.EmptyConfig, delegate(App app)
+            {
+                object panel = App.Get(app.Form, "weatherPanel");
+                app.Click("cityWeatherButton");
+                Control cities = (Control)App.Get(panel, "cityWeatherPanel");
+                foreach (Control button in cities.Controls)
+                    if (button.Text == "강원")
+                        App.Call(button, "OnClick", EventArgs.Empty);
+                app.Pump();
+                app.Click("citySelectButton105");
+
+                Assert.True(cities.Visible);
+                Assert.False(Visible(app.Find("SYROREL_LINK")));
+                Assert.Equal("105", ((Station)App.Get(panel, "selectedStation")).StnId);
+                StationWeather shown = ((CurrentWeather)App.Get(app.Cache, "Weather")).GetStation("105");
+                XmlDocument map = new XmlDocument();
+                map.Load(Path.Combine(app.AppPath, "Repositary/Cache/Weather/sfc_web_map.xml"));
+                Assert.Equal(map.SelectSingleNode("//stn[@stn_id='105']/@ta").Value, shown.Ta);
+                Assert.Equal("강릉", shown.StnName);
+
+                app.Click("areaTabButton1");
+                Assert.False(cities.Visible);
+                Assert.True(Visible(app.Find("SYROREL_LINK")));
+                Assert.Equal("1159067000", ((AreaCode)App.Get(panel, "selectedArea")).Code);
+                Assert.Empty(app.Messages);
+            });
+        }
+
+        [Fact]
+        public void LinkButtons_OpenTheirPagesInTheBrowser()
+        {
+            string log = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("BROWSER_LOG", log);
+            string[] pages = { "http://m.syrorel.go.kr", "http://twitter.com/syrorel_Weather", "http://me2day.net/syrorel_weather" };
+            App.Run(App.EmptyConfig, delegate(App app)
+            {
+                string[] buttons = { "SYROREL_LINK", "TWITTER_LINK", "ME2DAY_LINK" };
+                for (int i = 0; i < buttons.Length; i++)
+                {
+                    app.Click(buttons[i]);
+                    // The browser runs on its own; the next click waits for its line.
+                    for (int wait = 0; wait < 100 && File.ReadAllLines(log).Length <= i; wait++)
+                        Thread.Sleep(100);
+                }
+            });
+            Environment.SetEnvironmentVariable("BROWSER_LOG", null);
+            Assert.Equal(pages, File.ReadAllLines(log));
+            File.Delete(log);
+        }
+
+        [Fact]
+        public void Reload_FetchesAndLoadsEverythingAgain()
+        {
+            App.Run(App.EmptyConfig, delegate(App app)
+            {
+                string odam = Path.Combine(app.AppPath, "Repositary/Cache/Forecast/dfs/odam_59_125.xml");
+                string warn = Path.Combine(app.AppPath, "Repositary/Cache/Warn/wrn_web_now.xml");
+                DateTime past = DateTime.Now.AddDays(-1);
+                File.SetLastWriteTime(odam, past);
+                File.SetLastWriteTime(warn, past);
+                object info = ((Hashtable)App.Get(app.Cache, "DigitalForecastCache"))["59_125"];
+                DateTime start = DateTime.Now.AddSeconds(-2);
+
+                app.Click("reloadButton");
+                Assert.True(File.GetLastWriteTime(odam) >= start);
+                Assert.True(File.GetLastWriteTime(warn) >= start);
+                Assert.True(new DateTime(((CurrentWarn)App.Get(app.Cache, "Warn")).Ts) >= start);
+                object reloaded = ((Hashtable)App.Get(app.Cache, "DigitalForecastCache"))["59_125"];
+                Assert.NotNull(reloaded);
+                Assert.NotSame(info, reloaded);
+                Assert.Empty(app.Messages);
+            });
+        }
+
+        [Fact]
+        public void NotifyButton_TogglesAndSavesTheWarningNotification()
+        {
+            string saved = null;
+            App.Run(App.EmptyConfig, delegate(App app)
+            {
+                app.Tab("configButton");
+                app.Click("notifyButton");
+                Assert.Equal("OFF", app.Find("notifyButton").Text);
+                Assert.Equal("off", Saved(app, "/system/warning/notify"));
+                saved = File.ReadAllText(app.ConfigPath);
+
+                app.Click("notifyButton");
+                Assert.Equal("ON", app.Find("notifyButton").Text);
+                Assert.Equal("on", Saved(app, "/system/warning/notify"));
+            });
+            App.Run(saved, delegate(App app)
+            {
+                app.Tab("configButton");
+                Assert.Equal("OFF", app.Find("notifyButton").Text);
+            });
+        }
+
+        [Fact]
+        public void ConfigChecks_ShowTheirMessageAndSaveNothing()
+        {
+            string three = "<system><favorite>" + Area(59, 125, "1159067000", "동작구", "신대방1동")
+                + Area(59, 125, "1159068000", "동작구", "신대방2동") + Area(60, 127, "1111053000", "종로구", "사직동")
+                + "</favorite><warning><notify>on</notify></warning></system>";
+            App.Run(three, delegate(App app)
+            {
+                string before = File.ReadAllText(app.ConfigPath);
+                app.Form.GotoAddLocation();
+                app.Pump();
+                app.Click("searchButton");
+                app.Find("searchTextBox").Text = "없는동";
+                app.Click("searchButton");
+                app.Find("searchTextBox").Text = "명동";
+                app.Click("searchButton");
+                ((ListBox)app.Find("resultListBox")).SelectedIndex = 0;
+                app.Click("addButton");
+
+                Assert.Equal(new[] { "검색어를 입력하세요.", "검색 결과가 없습니다.", "관심지역은 최대 3개까지 등록할 수 있습니다." }, app.Messages);
+                Assert.Equal(before, File.ReadAllText(app.ConfigPath));
             });
         }
     }
