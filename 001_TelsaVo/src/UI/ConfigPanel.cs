@@ -21,8 +21,6 @@ namespace TelsaVo.UI
 		Image borderButtonGrayBackImage, borderButtonGrayOverImage;
 		Image subButtonBg, subButtonOverBg;
 
-		ConfigType type;
-
 		// 관심지역 보기 화면
 		Panel viewPanel;
 		Label[] areaLabels;
@@ -43,12 +41,6 @@ namespace TelsaVo.UI
 
 		// 동 코드 -> 관측/주간예보 지점 매핑, 첫 추가 때 읽는다.
 		DongMappingList mappingList;
-
-		// 지금 보이는 모드
-		public ConfigType Type
-		{
-			get { return type; }
-		}
 
 		public ConfigPanel(WeatherForm owner, Rectangle bounds)
 		{
@@ -212,7 +204,6 @@ namespace TelsaVo.UI
 		/// </summary>
 		public void ShowView()
 		{
-			type = ConfigType.VIEW;
 			List<AreaCode> favorites = mainForm.Config.FavoriteList;
 			for(int i = 0; i < areaLabels.Length; i++)
 			{
@@ -233,7 +224,6 @@ namespace TelsaVo.UI
 		/// </summary>
 		public void ShowFindLocation()
 		{
-			type = ConfigType.FIND;
 			searchTextBox.Text = "";
 			results.Clear();
 			resultListBox.Items.Clear();
