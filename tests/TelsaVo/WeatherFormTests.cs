@@ -19,12 +19,17 @@ namespace Tests.TelsaVo
     /// </summary>
     public class WeatherFormTests
     {
-        private static List<string> SavedCodes(App app)
+        private static XmlDocument Saved(App app)
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(app.ConfigPath);
+            return doc;
+        }
+
+        private static List<string> SavedCodes(App app)
+        {
             List<string> codes = new List<string>();
-            foreach (XmlNode node in doc.SelectNodes("/system/favorite/area/code"))
+            foreach (XmlNode node in Saved(app).SelectNodes("/system/favorite/area/code"))
                 codes.Add(node.InnerText);
             return codes;
         }
@@ -32,13 +37,6 @@ namespace Tests.TelsaVo
         private static bool Visible(object control)
         {
             return ((Control)control).Visible;
-        }
-
-        private static string Saved(App app, string xpath)
-        {
-            XmlDocument doc = new XmlDocument();
-            doc.Load(app.ConfigPath);
-            return doc.SelectSingleNode(xpath).InnerText;
         }
 
         private static string Area(int x, int y, string code, string gugun, string dong)
@@ -224,12 +222,12 @@ namespace Tests.TelsaVo
                 app.Tab("configButton");
                 app.Click("notifyButton");
                 Assert.Equal("OFF", app.Find("notifyButton").Text);
-                Assert.Equal("off", Saved(app, "/system/warning/notify"));
+                Assert.Equal("off", Saved(app).SelectSingleNode("/system/warning/notify").InnerText);
                 saved = File.ReadAllText(app.ConfigPath);
 
                 app.Click("notifyButton");
                 Assert.Equal("ON", app.Find("notifyButton").Text);
-                Assert.Equal("on", Saved(app, "/system/warning/notify"));
+                Assert.Equal("on", Saved(app).SelectSingleNode("/system/warning/notify").InnerText);
             });
             App.Run(saved, delegate(App app)
             {
