@@ -98,14 +98,18 @@ namespace TelsaVo
                 // Polls every 500 ms. The loop runs while totalSleep <= timeout, so a 10 s timeout
                 // allows 21 polls, about 10.5 s.
                 Thread.Sleep(500);
-                if (gps.Opened && position != null)
+                // The GPS event thread may replace Position at any time, so one report is read
+                // once and tested as a whole.
+                GpsPosition fix = position;
+                if (gps.Opened && fix != null)
                 {
-                    if (position.LatitudeValid && position.LongitudeValid)
+                    if (fix.LatitudeValid && fix.LongitudeValid)
                     {
                         // On success Position keeps the fix. Found reflects only GPS, never the
                         // cell tower result.
                         found = true;
                         gps.Close();
+                        position = fix;
                         return;
                     }
                 }
@@ -269,9 +273,9 @@ namespace TelsaVo
                             Array.Reverse(tempArray);
                             double lon = BitConverter.ToInt32(tempArray, 0) / 1000000.0;
 
-                            baseStationFound = true;
                             baseStationLat = lat;
                             baseStationLon = lon;
+                            baseStationFound = true;
                         }
                     }
 

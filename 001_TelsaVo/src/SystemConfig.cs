@@ -126,9 +126,9 @@ namespace TelsaVo
 
 					foreach (XmlNode childNode in node.ChildNodes)
 					{
-                        // Unknown element names are ignored. An empty element has no FirstChild
-                        // and makes the whole load fail. A non-numeric x or y fails int.Parse the
-                        // same way.
+                        // Unknown element names are ignored. An empty text element, as SaveConfig
+                        // writes for an empty or null value, gives an empty string. A missing or
+                        // non-numeric x or y makes the whole load fail.
                         switch (childNode.Name)
                         {
                             case "x":
@@ -138,27 +138,27 @@ namespace TelsaVo
                                 area.Y = int.Parse(childNode.FirstChild.Value);
                                 continue;
                             case "code":
-                                area.Code = childNode.FirstChild.Value;
+                                area.Code = childNode.InnerText;
                                 continue;
                             case "sido":
-                                area.Sido = childNode.FirstChild.Value;
+                                area.Sido = childNode.InnerText;
                                 continue;
                             case "gugun":
-                                area.Gugun = childNode.FirstChild.Value;
+                                area.Gugun = childNode.InnerText;
                                 continue;
                             case "dong":
-                                area.Dong = childNode.FirstChild.Value;
+                                area.Dong = childNode.InnerText;
                                 continue;
                             case "address":
-                                area.Address = childNode.FirstChild.Value;
+                                area.Address = childNode.InnerText;
                                 continue;
                             case "stnId":
-                                area.StnId = childNode.FirstChild.Value;
+                                area.StnId = childNode.InnerText;
                                 continue;
                             case "stnName":
                                 continue;
                             case "weekForecastCode":
-                                area.WeekForecastCode = childNode.FirstChild.Value;
+                                area.WeekForecastCode = childNode.InnerText;
                                 continue;
                         };
 					}

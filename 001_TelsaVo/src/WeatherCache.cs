@@ -242,8 +242,8 @@ namespace TelsaVo
             // 도시별 날씨 파일 파싱
             this.weather = parser.ParseCurrentWeatherFile(repositaryPath + @"\Cache\Weather\sfc_web_map.xml", repositaryPath + @"\Cache\Weather\sfc_web_now.xml");
 
-            // Only areas parsed in the loop get a city, so when one is skipped or fails, the
-            // trailing slots stay null.
+            // Only areas whose grid point was read get a city, so when one fails, the trailing
+            // slots stay null.
             string[] cityList = new string[config.FavoriteList.Count];
             int i = 0;
             this.digitalForecastCache.Clear();
@@ -252,8 +252,10 @@ namespace TelsaVo
             {
                 try
                 {
+                    // An area on a grid point already read still gets its own week-forecast city.
                     if (digitalForecastCache.Contains(code.X + "_" + code.Y))
                     {
+                        cityList[i++] = code.WeekForecastCode.Split('/')[2];
                         continue;
                     }
 

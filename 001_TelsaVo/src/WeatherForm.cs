@@ -334,7 +334,8 @@ namespace TelsaVo {
 		public Bitmap MakeBitmap(Color color, int width, int height) {
 			Bitmap image = new Bitmap(width, height);
 			Graphics graph = Graphics.FromImage(image);
-			graph.FillRectangle(new SolidBrush(color), 0, 0, image.Width, image.Height);
+			using (SolidBrush brush = new SolidBrush(color))
+				graph.FillRectangle(brush, 0, 0, image.Width, image.Height);
 			graph.Dispose();
 			return image;
 		}
@@ -347,31 +348,38 @@ namespace TelsaVo {
 			switch (name) {
 				case NavigationLabelName.WARNING:
 					this.navigatorWeatherLabel.BackgroundImage = this.warningLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.WEATHER:
 					this.navigatorWeatherLabel.BackgroundImage = this.weatherLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.DONGNAE_FORECAST:
 					this.navigatorWeatherLabel.BackgroundImage = this.forecastLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.WEEK_FORECAST:
 					this.navigatorWeatherLabel.BackgroundImage = this.weekLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.CONFIG:
 					this.navigatorWeatherLabel.BackgroundImage = this.configLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.INFO:
 					this.navigatorWeatherLabel.BackgroundImage = this.infoLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 				case NavigationLabelName.CITYWEATHER:
 					this.navigatorWeatherLabel.BackgroundImage = this.cityweatherLabelImage;
-					this.navigatorWeatherLabel.Draw(this.navigatorWeatherLabel.CreateGraphics());
+					using (Graphics g = this.navigatorWeatherLabel.CreateGraphics())
+						this.navigatorWeatherLabel.Draw(g);
 					break;
 			}
 		}
@@ -899,14 +907,16 @@ namespace TelsaVo {
 		}
 
 		/// <summary>
-		/// Spherical law of cosines on a sphere of radius 6371. The result is only used to rank
-		/// candidates in FindAreaByLatLon, so only the ordering matters. If rounding pushes the
-		/// Acos argument past 1, the result is NaN.
+		/// Spherical law of cosines on a sphere of radius 6371, from positions in degrees, which
+		/// are turned into radians first. The result is only used to rank candidates in
+		/// FindAreaByLatLon, so only the ordering matters. If rounding pushes the Acos argument
+		/// past 1, the result is NaN.
 		/// </summary>
 		private double calcDistance(double lat1, double lon1, double lat2, double lon2) {
 			double r = 6371;
-			double differLat = Math.Acos(Math.Sin(lat1) * Math.Sin(lat2) +
-			                               Math.Cos(lat1) * Math.Cos(lat2) * Math.Cos(lon2 - lon1))*r;
+			double rad = Math.PI / 180;
+			double differLat = Math.Acos(Math.Sin(lat1 * rad) * Math.Sin(lat2 * rad) +
+			                               Math.Cos(lat1 * rad) * Math.Cos(lat2 * rad) * Math.Cos((lon2 - lon1) * rad))*r;
 			return differLat;
 		}
 

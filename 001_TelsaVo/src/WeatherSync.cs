@@ -183,21 +183,28 @@ namespace TelsaVo
 
                     // The body goes to a unique temp file first, so an interrupted download never
                     // overwrites the cached copy. The target is replaced only after the whole body
-                    // has been read.
+                    // has been read, and the temp file is deleted whether or not that succeeds.
                     String tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + ".TMP");
 
-                    using (FileStream localStream = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
+                    try
                     {
-                        do
+                        using (FileStream localStream = new FileStream(tempPath, FileMode.Create, FileAccess.Write))
                         {
-                            readCount = webStream.Read(buff, 0, buff.Length);
-                            localStream.Write(buff, 0, readCount);
+                            do
+                            {
+                                readCount = webStream.Read(buff, 0, buff.Length);
+                                localStream.Write(buff, 0, readCount);
+                            }
+                            while (readCount > 0);
                         }
-                        while (readCount > 0);
+                       // Overwrite is needed because the cached file usually exists from an earlier
+                       // sync.
+                       File.Copy(tempPath, saveAsPath, true);
                     }
-                   // Overwrite is needed because the cached file usually exists from an earlier
-                   // sync.
-                   File.Copy(tempPath, saveAsPath, true);
+                    finally
+                    {
+                        File.Delete(tempPath);
+                    }
                 }
                 response.Close();
             }

@@ -97,6 +97,9 @@ namespace Tests.TelsaVo
                 + "</favorite>" + warning + "</system>");
             SystemConfig first = new SystemConfig();
             first.Load(path);
+            // Empty and missing values are saved as empty elements, which load as empty text.
+            first.FavoriteList[1].Address = "";
+            first.FavoriteList[1].StnId = null;
             first.SaveConfig();
             SystemConfig config = new SystemConfig();
             config.Load(path);
@@ -107,7 +110,8 @@ namespace Tests.TelsaVo
             AreaCode a = config.FavoriteList[0];
             Assert.Equal(new object[] { 60, 127, "1111053000", "서울특별시", "종로구", "사직동", "서울 종로구 사직동", "108", "109/11B00000/11B10101" },
                 new object[] { a.X, a.Y, a.Code, a.Sido, a.Gugun, a.Dong, a.Address, a.StnId, a.WeekForecastCode });
-            Assert.Equal("159/11H20000/11H20201", config.FavoriteList[1].WeekForecastCode);
+            Assert.Equal(new[] { "", "", "159/11H20000/11H20201" },
+                new[] { config.FavoriteList[1].Address, config.FavoriteList[1].StnId, config.FavoriteList[1].WeekForecastCode });
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -39,11 +40,41 @@ namespace Tests.TelsaVo
             return ((Control)control).Visible;
         }
 
-        private static string Area(int x, int y, string code, string gugun, string dong)
+        private static string Area(int x, int y, string code, string gugun, string dong, string week = "11B10101")
         {
             return "<area><x>" + x + "</x><y>" + y + "</y><code>" + code + "</code><sido>서울특별시</sido><gugun>" + gugun
                 + "</gugun><dong>" + dong + "</dong><address>서울 " + gugun + " " + dong + "</address><stnId>108</stnId>"
-                + "<weekForecastCode>109/11B00000/11B10101</weekForecastCode></area>";
+                + "<weekForecastCode>109/11B00000/" + week + "</weekForecastCode></area>";
+        }
+
+        private static string Config(params string[] areas)
+        {
+            return "<system><favorite>" + string.Concat(areas) + "</favorite><warning><notify>on</notify></warning></system>";
+        }
+
+        /// <summary>The cached forecast files of grid point (x, y), all three holding file, or none.</summary>
+        private static void CacheForecast(int x, int y, string file)
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Repositary", "Cache", "Forecast", "dfs");
+            Directory.CreateDirectory(dir);
+            foreach (string kind in new[] { "odam_", "dfs_", "vsdfs_" })
+            {
+                string path = Path.Combine(dir, kind + x + "_" + y + ".xml");
+                if (file == null)
+                    File.Delete(path);
+                else
+                    File.Copy(file, path, true);
+            }
+        }
+
+        private static List<int> Checked(object panel)
+        {
+            List<int> tabs = new List<int>();
+            TabImageButton[] buttons = (TabImageButton[])App.Get(panel, "tabButtons");
+            for (int i = 0; i < buttons.Length; i++)
+                if (buttons[i].ButtonStatus == ImageButtonStatus.CHECKED)
+                    tabs.Add(i);
+            return tabs;
         }
 
         [Fact]
@@ -136,6 +167,101 @@ namespace Tests.TelsaVo
             });
         }
 
+        /// <summary>
+        /// Removing the selected favourite selects the last one: its tab alone is checked and its
+        /// forecast is shown.
+        /// </summary>
+        [Fact]
+        public void RemoveSelectedArea_SelectsTheLastFavouriteInTheWeatherTab()
+        {
+            string three = Config(Area(59, 125, "1159067000", "동작구", "신대방1동"), Area(60, 127, "1111053000", "종로구", "사직동"),
+                Area(59, 126, "1156054000", "영등포구", "여의동"));
+            App.Run(three, delegate(App app)
+            {
+                app.Tab("configButton");
+                app.Click("removeButton1");
+
+                object panel = App.Get(app.Form, "weatherPanel");
+                Assert.Equal(new[] { 1 }, Checked(panel));
+                Assert.Equal("1156054000", ((AreaCode)App.Get(panel, "selectedArea")).Code);
+                DongnaeInfo info = (DongnaeInfo)App.Get(panel, "selectedInfo");
+                Assert.Equal(new[] { "59", "126" }, new[] { info.OdamData.X, info.OdamData.Y });
+                Assert.Empty(app.Messages);
+            });
+        }
+
+        /// <summary>
+        /// A favourite whose neighbourhood forecast (an unknown grid point, nothing cached) or week
+        /// forecast (an unknown city) can't be had: both tabs still open, draw and open again.
+        /// </summary>
+        [Theory]
+        [InlineData(2, 2, "11B10101", "(2, 2) 좌표의 동네예보를 정상적으로 읽지 못하였습니다.")]
+        [InlineData(59, 125, "11B99999", null)]
+        public void WeatherAndForecastTabs_OpenWithoutTheForecastOfTheFavourite(int x, int y, string week, string message)
+        {
+            CacheForecast(x, y, null);
+            App.Run(Config(Area(x, y, "1159067000", "동작구", "신대방1동", week)), delegate(App app)
+            {
+                app.Form.Refresh();
+                app.Tab("forecastButton");
+                app.Form.Refresh();
+                app.Tab("weatherButton");
+                app.Tab("forecastButton");
+                app.Form.Refresh();
+
+                object forecast = App.Get(app.Form, "forecastPanel");
+                Assert.True(Visible(forecast));
+                Assert.Equal(message == null, Visible(app.Find("dayButton2")));
+                if (message != null)
+                    Assert.Contains(message, app.Messages);
+                else
+                    Assert.Null(App.Get(forecast, "selectedWeek"));
+            });
+        }
+
+        /// <summary>
+        /// A forecast with one entry today, five tomorrow and none the day after: the day after
+        /// has no button, and page 1 of tomorrow draws the rain and snow cells of its last column.
+        /// </summary>
+        [Fact]
+        public void ForecastTab_ShowsOnlyTheDaysAndCellsTheForecastHas()
+        {
+            CacheForecast(1, 1, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "telsavo", "dfs_1_1.xml"));
+            App.Run(Config(Area(1, 1, "1159067000", "동작구", "신대방1동")), delegate(App app)
+            {
+                app.Tab("forecastButton");
+                app.Tab("weatherButton");
+                app.Tab("forecastButton");
+                Assert.True(Visible(app.Find("dayButton2")));
+                Assert.False(Visible(app.Find("dayButton3")));
+                app.Click("dongnaeButton");
+                Assert.False(Visible(app.Find("dayButton3")));
+
+                app.Click("dayButton2");
+                app.Click("rightArrowButton");
+                Control panel = (Control)App.Get(app.Form, "forecastPanel");
+                Bitmap shown = (Bitmap)App.Get(panel, "backgroundBuffer");
+                // The layout of DrawDongnaeForecast: the last column, fd[4], and its rain and snow rows.
+                int unit = (int)App.Get(panel, "RowUnit");
+                Rectangle dfs = (Rectangle)App.Get(panel, "dfsBounds");
+                int width = dfs.Width - unit * 2;
+                int gridWidth = (int)(width / 4.5);
+                int cellWidth = (width - gridWidth) / 3;
+                int height = (int)(unit * .75);
+                int left = unit + gridWidth + cellWidth;
+                int rainTop = dfs.Y + ((Rectangle)App.Get(panel, "tmxBounds")).Height + height * 2 + (int)(unit * 1.5);
+                foreach (int top in new[] { rainTop, rainTop + height })
+                {
+                    bool drawn = false;
+                    for (int px = left + 3; px < left + cellWidth - 3; px++)
+                        for (int py = top + 2; py < top + height - 2; py++)
+                            drawn |= shown.GetPixel(px, py).ToArgb() != panel.BackColor.ToArgb();
+                    Assert.True(drawn, "nothing drawn in the row at " + top);
+                }
+                Assert.Empty(app.Messages);
+            });
+        }
+
         [Fact]
         public void CityWeather_ShowsTheChosenStationUntilAnAreaTabIsChosen()
         {
@@ -201,8 +327,11 @@ namespace Tests.TelsaVo
                 File.SetLastWriteTime(warn, past);
                 object info = ((Hashtable)App.Get(app.Cache, "DigitalForecastCache"))["59_125"];
                 DateTime start = DateTime.Now.AddSeconds(-2);
+                string[] temp = Directory.GetFiles(Path.GetTempPath(), "*.TMP");
 
                 app.Click("reloadButton");
+                // Each download goes through a temp file, which is deleted after it.
+                Assert.Equal(temp, Directory.GetFiles(Path.GetTempPath(), "*.TMP"));
                 Assert.True(File.GetLastWriteTime(odam) >= start);
                 Assert.True(File.GetLastWriteTime(warn) >= start);
                 Assert.True(new DateTime(((CurrentWarn)App.Get(app.Cache, "Warn")).Ts) >= start);
@@ -239,9 +368,8 @@ namespace Tests.TelsaVo
         [Fact]
         public void ConfigChecks_ShowTheirMessageAndSaveNothing()
         {
-            string three = "<system><favorite>" + Area(59, 125, "1159067000", "동작구", "신대방1동")
-                + Area(59, 125, "1159068000", "동작구", "신대방2동") + Area(60, 127, "1111053000", "종로구", "사직동")
-                + "</favorite><warning><notify>on</notify></warning></system>";
+            string three = Config(Area(59, 125, "1159067000", "동작구", "신대방1동"), Area(59, 125, "1159068000", "동작구", "신대방2동"),
+                Area(60, 127, "1111053000", "종로구", "사직동"));
             App.Run(three, delegate(App app)
             {
                 string before = File.ReadAllText(app.ConfigPath);

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml.XPath;
+using Microsoft.Win32.SafeHandles;
 
 namespace TelsaVo.Native
 {
@@ -81,6 +82,9 @@ namespace TelsaVo.Native
 		}
 
 		public static CellTowerInfo cellTowerInfo;
+		// The native layer keeps this callback after RIL_Initialize returns, so the delegate is held
+		// here for the life of the process and is never collected while it may be called.
+		private static readonly ResultCallback getCellTowerInfoResult = new ResultCallback(GetCellTowerInfoResult);
 		/// <summary>
 		/// Blocks until the result callback signals the event. The result passes through the static
 		/// cellTowerInfo, which is null if marshalling failed. Deinitialize is always attempted and
@@ -93,7 +97,7 @@ namespace TelsaVo.Native
 			{
 				using (AutoResetEvent are = new AutoResetEvent(false))
 				{
-					ril = Ril.Initialize(GetCellTowerInfoResult, are.Handle);
+					ril = Ril.Initialize(getCellTowerInfoResult, are.Handle);
 					Ril.GetCellTowerInfo(ril);
 					// Waits with no timeout.
 					are.WaitOne();
@@ -131,9 +135,12 @@ namespace TelsaVo.Native
 			finally
 			{
 				// userParam is the caller's event handle, so this wrapper signals that event. It
-				// runs in finally so the waiter is released even when marshalling fails.
+				// runs in finally so the waiter is released even when marshalling fails. The
+				// wrapper's own new event is closed first, and it does not own the caller's handle,
+				// so nothing closes that handle but the caller.
 				AutoResetEvent are = new AutoResetEvent(false);
-				are.Handle = userParam;
+				are.SafeWaitHandle.Close();
+				are.SafeWaitHandle = new SafeWaitHandle(userParam, false);
 				are.Set();
 			}
 		}

@@ -58,14 +58,16 @@ namespace TelsaVo.UI
         protected override void OnMouseDown(MouseEventArgs e)
         {
             _pressed = true;
-            Draw(this.CreateGraphics());
+            using (Graphics g = this.CreateGraphics())
+                Draw(g);
             base.OnMouseDown(e);
         }
 
         protected override void OnMouseUp(MouseEventArgs e)
         {
             _pressed = false;
-            Draw(this.CreateGraphics());
+            using (Graphics g = this.CreateGraphics())
+                Draw(g);
             base.OnMouseUp(e);
 
         }
@@ -79,8 +81,8 @@ namespace TelsaVo.UI
         private void Draw(Graphics g)
         {
                 // The pressed image is used while the button is pressed, or whenever its status is
-                // CHECKED. A pressed button with no pressed image keeps the normal image.
-                if ((_pressed && _pressedImage != null) || _buttonStatus == ImageButtonStatus.CHECKED)
+                // CHECKED. A pressed or checked button with no pressed image keeps the normal image.
+                if ((_pressed || _buttonStatus == ImageButtonStatus.CHECKED) && _pressedImage != null)
                 {
                     g.DrawImage(_pressedImage, this.ClientRectangle,
                         new Rectangle(0, 0, _pressedImage.Width, _pressedImage.Height),
@@ -127,7 +129,8 @@ namespace TelsaVo.UI
         /// </summary>
         public void ForceRedraw()
         {
-            Draw(this.CreateGraphics());
+            using (Graphics g = this.CreateGraphics())
+                Draw(g);
         }
     }
 }

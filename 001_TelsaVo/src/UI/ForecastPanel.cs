@@ -114,15 +114,14 @@ namespace TelsaVo.UI
             {
                 mainForm.FetchAndLoadForWeekForecast();
                 selectedWeek = (DalsaLia.Weather.Forecast.WeekForecast)mainForm.WeatherCache.WeekForecastCache[code];
-                // Returning here skips CalculateBounds and all the Create calls, which leaves the
-                // panel without buttons.
-                if (selectedWeek == null)
-                    return;
+                // If the week forecast is still missing, selectedWeek stays null and the week table
+                // is left empty; the buttons are created all the same.
             }
 
             // If today has no first entry, the screen starts on tomorrow and the today button is
             // hidden. If the day after tomorrow has no first entry, the range ends at tomorrow.
-            DalsaLia.Weather.Forecast.DigitalForecastData fd = selectedInfo.DfsData.GetDailyFirstData(0);
+            // With no forecast at all, today counts as having no entry.
+            DalsaLia.Weather.Forecast.DigitalForecastData fd = (selectedInfo == null) ? null : selectedInfo.DfsData.GetDailyFirstData(0);
             if (fd == null)
             {
                 dayName = DayName.TOMORROW;
@@ -332,7 +331,8 @@ namespace TelsaVo.UI
                 if (currentForecastPage > 0) {
                     currentForecastPage--;
                     dataChanged = true;
-                    this.Redraw(CreateGraphics());
+                    using (Graphics g = CreateGraphics())
+                        this.Redraw(g);
                 }
                 else {
                     if ((int)dayName > 0) {
@@ -346,7 +346,8 @@ namespace TelsaVo.UI
                         currentForecastPage = maxPage;
                         updateDayButtonStatus();
                         dataChanged = true;
-                        this.Redraw(CreateGraphics());
+                        using (Graphics g = CreateGraphics())
+                            this.Redraw(g);
                     }
                 }
             }
@@ -354,7 +355,8 @@ namespace TelsaVo.UI
                 if (currentForecastPage < maxPage) {
                     currentForecastPage++;
                     dataChanged = true;
-                    this.Redraw(CreateGraphics());
+                    using (Graphics g = CreateGraphics())
+                        this.Redraw(g);
                 }
                 else {
                     if ((int)dayName < 2) {
@@ -365,7 +367,8 @@ namespace TelsaVo.UI
                         currentForecastPage = 0;
                         updateDayButtonStatus();
                         dataChanged = true;
-                        this.Redraw(CreateGraphics());
+                        using (Graphics g = CreateGraphics())
+                            this.Redraw(g);
                     }
                 }
             }
@@ -382,7 +385,8 @@ namespace TelsaVo.UI
                     dayName = (DayName)i;
                     currentForecastPage = 0;
                     dataChanged = true;
-                    this.Redraw(CreateGraphics());
+                    using (Graphics g = CreateGraphics())
+                        this.Redraw(g);
                 }
                 else
                 {
@@ -449,7 +453,7 @@ namespace TelsaVo.UI
                     endDayName = DayName.TOMORROW;
                     if (type == ForecastType.DONGNAE)
                     {
-                        dayButtons[2].Visible = true;
+                        dayButtons[2].Visible = false;
                     }
                 }
                 else
@@ -458,7 +462,7 @@ namespace TelsaVo.UI
                 }
             }
 
-            for (int i = 1; i < dayButtons.Length; i++)
+            for (int i = 1; i <= (int)endDayName; i++)
             {
                 this.dayButtons[i].Visible = true;
             }
@@ -517,8 +521,8 @@ namespace TelsaVo.UI
 
         /// <summary>
         /// Shows or hides the day and arrow buttons. The today button stays hidden whenever today
-        /// has no first entry, whatever visible says. With no forecast data everything is hidden,
-        /// the arrows included.
+        /// has no first entry, and the buttons past endDayName stay hidden, whatever visible says.
+        /// With no forecast data everything is hidden, the arrows included.
         /// </summary>
         private void ToggleDongnaeControl(bool visible)
         {
@@ -527,7 +531,7 @@ namespace TelsaVo.UI
                 DalsaLia.Weather.Forecast.DigitalForecastData fd = selectedInfo.DfsData.GetDailyFirstData(0);
                 for (int i = 0; i < dayButtons.Length; i++)
                 {
-                    if (fd == null && i == 0)
+                    if ((fd == null && i == 0) || i > (int)endDayName)
                     {
                         if (dayButtons[i].Visible == true)
                         {
@@ -580,7 +584,8 @@ namespace TelsaVo.UI
                 ToggleDongnaeControl(false);
                 mainForm.ChangeNavigationLabel(NavigationLabelName.WEEK_FORECAST);
                 dataChanged = true;
-                this.Redraw(CreateGraphics());
+                using (Graphics g = CreateGraphics())
+                    this.Redraw(g);
             }
             else
             {
@@ -594,7 +599,8 @@ namespace TelsaVo.UI
                 // Returning to dongnae mode resets to the first available day and page 0.
                 RefreshDayButtons();
                 dataChanged = true;
-                this.Redraw(CreateGraphics());
+                using (Graphics g = CreateGraphics())
+                    this.Redraw(g);
             }
         }
 
@@ -639,8 +645,9 @@ namespace TelsaVo.UI
                 if (mainForm.Config.FavoriteList.Count > 0)
                 {
                     selectedArea = mainForm.Config.FavoriteList[mainForm.Config.FavoriteList.Count - 1];
-                    this.tabButtons[mainForm.Config.FavoriteList.Count - 1].ButtonStatus = ImageButtonStatus.CHECKED;
-                    this.tabButtons[mainForm.Config.FavoriteList.Count - 1].ForceRedraw();
+                    myIndex = mainForm.Config.FavoriteList.Count - 1;
+                    this.tabButtons[myIndex].ButtonStatus = ImageButtonStatus.CHECKED;
+                    this.tabButtons[myIndex].ForceRedraw();
                 }
                 else
                 {
@@ -653,6 +660,9 @@ namespace TelsaVo.UI
                 if (i < mainForm.Config.FavoriteList.Count)
                 {
                     this.tabButtons[i].Text = mainForm.Config.FavoriteList[i].Dong;
+                    // Only the selected favourite's tab stays checked.
+                    this.tabButtons[i].ButtonStatus = (i == myIndex) ? ImageButtonStatus.CHECKED : ImageButtonStatus.NORMAL;
+                    this.tabButtons[i].ForceRedraw();
                     this.tabButtons[i].Visible = true;
                 }
                 else if (i < mainForm.Config.FavoriteList.Count + 1)
@@ -733,7 +743,8 @@ namespace TelsaVo.UI
                 ToggleDongnaeControl(false);
             }
             if(redraw) {
-                Redraw(this.CreateGraphics());
+                using (Graphics g = CreateGraphics())
+                    Redraw(g);
             }
 
             if (type == ForecastType.DONGNAE)
@@ -798,6 +809,10 @@ namespace TelsaVo.UI
                 darkBlueBrush.Dispose();
             if (mediumBlueBrush != null)
                 mediumBlueBrush.Dispose();
+            if (backgroundDC != null)
+                backgroundDC.Dispose();
+            if (backgroundBuffer != null)
+                backgroundBuffer.Dispose();
             base.Dispose(disposing);
         }
 
@@ -846,10 +861,11 @@ namespace TelsaVo.UI
                 return;
 
             string addressStr = "";
-            // addressStr ends up holding the CityName of the last location in the list.
+            // addressStr holds the CityName of the first location, the one the table shows.
             foreach (DalsaLia.Weather.Forecast.WeekForecastLocation wl in selectedWeek.Location)
             {
                 addressStr = wl.CityName;
+                break;
             }
             SizeF adrSize = g.MeasureString(addressStr, defaultSmallFont);
             g.DrawString(addressStr, defaultSmallFont, whiteBrush, adrSize.Height / 2, addressBounds.Y + (addressBounds.Height - adrSize.Height) / 2);
@@ -1085,7 +1101,8 @@ namespace TelsaVo.UI
             // Column i shows fd[i - 1], so a group boundary falls where i % 4 == 1. i == 1 is
             // excluded because column 1 is the first data column of page 0, where a span opens
             // rather than closes. Example, page 1 with six or more entries: beginIndex 3 and
-            // endIndex 6. Column 4 opens span 0, and column 5 closes it and opens span 1.
+            // endIndex 6. Column 4 opens span 0, and column 5 closes it and opens span 1. With five
+            // entries, column 5 is the page's last column and still opens span 1.
             for (; i <= endIndex && beginIndex < endIndex; i++)
             {
                 if (i == beginIndex + 1)
@@ -1096,7 +1113,7 @@ namespace TelsaVo.UI
                 {
                     rainTermEndIndexes[tempIndex] = i;
 
-                    if (i + 1 <= endIndex)
+                    if (i <= endIndex)
                     {
                         rainTermBeginIndexes[++tempIndex] = i;
                     }

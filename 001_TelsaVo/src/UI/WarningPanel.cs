@@ -142,12 +142,16 @@ namespace TelsaVo.UI
 			{
 				// The buffer is resized before Draw because each tab measures to a different
 				// content height.
-				CalculateBufferBounds(this.CreateGraphics());
-				Draw(this.CreateGraphics());
+				using(Graphics gx = this.CreateGraphics())
+				{
+					CalculateBufferBounds(gx);
+					Draw(gx);
+				}
 			}
 			else
 			{
-				DrawScrollArea(this.CreateGraphics());
+				using(Graphics gx = this.CreateGraphics())
+					DrawScrollArea(gx);
 			}
 
 			warnTabButton.ButtonStatus = ImageButtonStatus.CHECKED;
@@ -182,6 +186,7 @@ namespace TelsaVo.UI
 				Graphics gx = this.CreateGraphics();
 				CalculateBufferBounds(gx);
 				Draw(gx);
+				gx.Dispose();
 
 				warnTabButton.ButtonStatus = ImageButtonStatus.CHECKED;
 				warnTabButton.ForceRedraw();
@@ -200,6 +205,7 @@ namespace TelsaVo.UI
 				Graphics gx = this.CreateGraphics();
 				CalculateBufferBounds(gx);
 				Draw(gx);
+				gx.Dispose();
 
 				warnTabButton.ButtonStatus = ImageButtonStatus.NORMAL;
 				warnTabButton.ForceRedraw();
@@ -257,7 +263,8 @@ namespace TelsaVo.UI
 					scrollTop = 0;
 					scrollBounds.Y = scrollTop;
 					if(!edge)
-						DrawScrollArea(this.CreateGraphics());
+						using(Graphics g = this.CreateGraphics())
+							DrawScrollArea(g);
 
 					edge = true;
 				}
@@ -267,7 +274,8 @@ namespace TelsaVo.UI
 					scrollTop = this.bufferBounds.Height - Bounds.Height;
 					scrollBounds.Y = scrollTop;
 					if(!edge)
-						DrawScrollArea(this.CreateGraphics());
+						using(Graphics g = this.CreateGraphics())
+							DrawScrollArea(g);
 
 					edge = true;
 				}
@@ -276,7 +284,8 @@ namespace TelsaVo.UI
 					scrollBounds.Y = scrollTop;
 
 					if(!edge)
-						DrawScrollArea(this.CreateGraphics());
+						using(Graphics g = this.CreateGraphics())
+							DrawScrollArea(g);
 
 					edge = false;
 				}
@@ -306,7 +315,8 @@ namespace TelsaVo.UI
 						scrollTop = 0;
 						scrollBounds.Y = scrollTop;
 						if(!edge)
-							DrawScrollArea(this.CreateGraphics());
+							using(Graphics g = this.CreateGraphics())
+								DrawScrollArea(g);
 						edge = true;
 					}
 					else if(scrollTop > (this.bufferBounds.Height - Bounds.Height))
@@ -314,7 +324,8 @@ namespace TelsaVo.UI
 						scrollTop = this.bufferBounds.Height - Bounds.Height;
 						scrollBounds.Y = scrollTop;
 						if(!edge)
-							DrawScrollArea(this.CreateGraphics());
+							using(Graphics g = this.CreateGraphics())
+								DrawScrollArea(g);
 						edge = true;
 					}
 					else
@@ -322,7 +333,8 @@ namespace TelsaVo.UI
 						scrollBounds.Y = scrollTop;
 
 						if(!edge)
-							DrawScrollArea(this.CreateGraphics());
+							using(Graphics g = this.CreateGraphics())
+								DrawScrollArea(g);
 
 						edge = false;
 					}
@@ -494,7 +506,7 @@ namespace TelsaVo.UI
 					{
 						using(Bitmap warnImage = new Bitmap(mainForm.RepositaryPath + "\\Cache\\Warn\\warn.png"))
 						{
-							int drawWidth = contentBounds.Width - (int)(tmSpace * 2.5f);
+							int drawWidth = contentBounds.Width - tmSpace * 2;
 							int drawHeight = (int)(warnImage.Height * (double)((contentBounds.Width - tmSpace * 2d) / warnImage.Width));
 							gx.DrawImage (warnImage, new Rectangle(nextLeft, nextTop, drawWidth, drawHeight), new Rectangle(0, 0, warnImage.Width, warnImage.Height), GraphicsUnit.Pixel);
 							nextTop = nextTop + drawHeight + tmSpace;
@@ -548,6 +560,7 @@ namespace TelsaVo.UI
 					contDrawPen.Dispose();
 					br.Dispose();
 				}
+				gx.Dispose();
 				DrawScrollArea(g);
 
 				refreshed = false;

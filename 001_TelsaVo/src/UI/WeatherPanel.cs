@@ -321,7 +321,8 @@ namespace TelsaVo.UI {
 			if (this.cityWeatherPanel != null) {
 				this.cityWeatherPanel.Visible = false;
 			}
-			RedrawWeatherPanel(CreateGraphics());
+			using (Graphics g = CreateGraphics())
+				RedrawWeatherPanel(g);
 
 			// 키,트윗, 미투데이로 이동하는 버튼을 활성화
 			ToggleSyrorelLinkButtons(true);
@@ -341,21 +342,27 @@ namespace TelsaVo.UI {
 				}
 			}
 			
+			bool isNeedDataUpdate = false;
 			if (nowSelectedPos < 0) {
 				if (mainForm.Config.FavoriteList.Count > 0) {
 					selectedArea = mainForm.Config.FavoriteList[mainForm.Config.FavoriteList.Count - 1];
 					// Indexing tabButtons with Count-1 assumes there are at most three favourites.
-					tabButtons[mainForm.Config.FavoriteList.Count - 1].ButtonStatus = ImageButtonStatus.CHECKED;
-					tabButtons[mainForm.Config.FavoriteList.Count - 1].ForceRedraw();
+					nowSelectedPos = mainForm.Config.FavoriteList.Count - 1;
+					tabButtons[nowSelectedPos].ButtonStatus = ImageButtonStatus.CHECKED;
+					tabButtons[nowSelectedPos].ForceRedraw();
+					// The new selection's forecast is read and drawn below.
+					isNeedDataUpdate = true;
 				} else {
 					selectedArea = null;
 				}
 			}
 			
-			bool isNeedDataUpdate = false;
 			for (int i=0; i<tabButtons.Length; i++) {
 				if (i < mainForm.Config.FavoriteList.Count) {
 					tabButtons[i].Text = mainForm.Config.FavoriteList[i].Dong;
+					// Only the selected favourite's tab stays checked.
+					tabButtons[i].ButtonStatus = (i == nowSelectedPos) ? ImageButtonStatus.CHECKED : ImageButtonStatus.NORMAL;
+					tabButtons[i].ForceRedraw();
 					tabButtons[i].Visible = true;
 				} else if (i < mainForm.Config.FavoriteList.Count + 1) {
 					tabButtons[i].Text = "추가";
@@ -379,7 +386,8 @@ namespace TelsaVo.UI {
 			if (isNeedDataUpdate || forceDataUpdate) {
 				UpdateData();
 				weatherPanelChanged = true;
-				RedrawWeatherPanel(CreateGraphics());
+				using (Graphics g = CreateGraphics())
+					RedrawWeatherPanel(g);
 			}
 		}
 		
@@ -397,7 +405,8 @@ namespace TelsaVo.UI {
 			}
 			ToggleSyrorelLinkButtons(true);
 
-			RedrawWeatherPanel(CreateGraphics());
+			using (Graphics g = CreateGraphics())
+				RedrawWeatherPanel(g);
 		}
 
 		/// <summary>
@@ -429,20 +438,21 @@ namespace TelsaVo.UI {
 		 */
 		string GetDefaultBrowserPath() {
 			string context = ""; // 브라우저 경로
+			RegistryKey key = null;
 			
 			try {
 				// Takes the default value of HKCR\http\shell\open\command and keeps only the text
 				// before the first space as the executable. Any failure, including a missing key,
-				// falls back to "IExplorer.exe".
-				RegistryKey key= Registry.ClassesRoot.OpenSubKey("http\\shell\\open\\command");
+				// falls back to "iexplore.exe".
+				key= Registry.ClassesRoot.OpenSubKey("http\\shell\\open\\command");
 				context = (string)key.GetValue(null);
 
 				// context는 / 를 기준으로 파라미터가 존재하는데 필요한 부분은 실행경로다.
 				context = context.Split(new Char [] {' '})[0];
-				
-				key.Close();
 			} catch (Exception) {
-				context = "IExplorer.exe";
+				context = "iexplore.exe";
+			} finally {
+				if (key != null) { key.Close(); }
 			}
 			
 			return context;
@@ -495,7 +505,8 @@ namespace TelsaVo.UI {
 					this.cityWeatherPanel.Visible = false;
 				}
 				this.mainForm.ChangeNavigationLabel(NavigationLabelName.WEATHER);
-				RedrawWeatherPanel(CreateGraphics());
+				using (Graphics g = CreateGraphics())
+					RedrawWeatherPanel(g);
 				ToggleSyrorelLinkButtons(true);
 			} else {
 				mainForm.GotoAddLocation();
@@ -507,8 +518,8 @@ namespace TelsaVo.UI {
 				this.cityWeatherPanel = new Panel();
 				this.cityWeatherPanel.Parent = this;
 				// Starts below the background image, so the weather drawn on this control's buffer
-				// stays visible above the panel.
-				this.cityWeatherPanel.Bounds = new Rectangle(0, weatherAreaBounds.Y + weatherBgHeight, this.Width, this.Height - weatherBgHeight);
+				// stays visible above the panel, and ends at the bottom of this control.
+				this.cityWeatherPanel.Bounds = new Rectangle(0, weatherAreaBounds.Y + weatherBgHeight, this.Width, this.Height - weatherAreaBounds.Y - weatherBgHeight);
 				this.cityWeatherPanel.BackColor = Color.FromArgb(36, 45, 81);
 			}
 
@@ -532,7 +543,8 @@ namespace TelsaVo.UI {
 			UpdateData();
 			weatherPanelChanged = true;
 
-			RedrawWeatherPanel(CreateGraphics());
+			using (Graphics g = CreateGraphics())
+				RedrawWeatherPanel(g);
 		}
 		
 		// 키, 트위터, 미투데이 버튼 영역을 보여주거나 숨김
@@ -640,7 +652,7 @@ namespace TelsaVo.UI {
 							name = node.FirstChild.Value;
 						}
 						
-						buttonBounds.X = columnWidth*(i%buttonsAlignNum) + (columnWidth - buttonBounds.Width)/2;
+						buttonBounds.X = columnWidth*(idx%buttonsAlignNum) + (columnWidth - buttonBounds.Width)/2;
 						buttonBounds.Y = idx/buttonsAlignNum*buttonBounds.Height + (idx/buttonsAlignNum + 1)*margin;
 						
 						BorderImageButton subToolbarBtn = new BorderImageButton();;
@@ -1057,6 +1069,7 @@ namespace TelsaVo.UI {
 				if (this.cityWeatherPanel != null && this.cityWeatherPanel.Visible) {
 					DrawCityWeather(gx);
 				}
+				gx.Dispose();
 				
 				weatherPanelChanged = false;
 			}
@@ -1103,8 +1116,8 @@ namespace TelsaVo.UI {
 			gx.DrawImage(subToolbarBg, targetRectangle, srcRectangle, GraphicsUnit.Pixel);
 			
 			// Neighbourhood weather is drawn only while a favourite is selected, even in the
-			// current-location view.
-			if (selectedArea != null) {
+			// current-location view, and only when its forecast could be read.
+			if (selectedArea != null && selectedInfo != null) {
 		  	DrawDongWeather(selectedInfo, gx);
 			}
 		}
