@@ -645,9 +645,8 @@ namespace TelsaVo.UI
                 if (mainForm.Config.FavoriteList.Count > 0)
                 {
                     selectedArea = mainForm.Config.FavoriteList[mainForm.Config.FavoriteList.Count - 1];
+                    // The loop below checks the new selection's tab.
                     myIndex = mainForm.Config.FavoriteList.Count - 1;
-                    this.tabButtons[myIndex].ButtonStatus = ImageButtonStatus.CHECKED;
-                    this.tabButtons[myIndex].ForceRedraw();
                 }
                 else
                 {

@@ -346,11 +346,9 @@ namespace TelsaVo.UI {
 			if (nowSelectedPos < 0) {
 				if (mainForm.Config.FavoriteList.Count > 0) {
 					selectedArea = mainForm.Config.FavoriteList[mainForm.Config.FavoriteList.Count - 1];
-					// Indexing tabButtons with Count-1 assumes there are at most three favourites.
+					// The loop below checks the new selection's tab, and its forecast is read and
+					// drawn after it.
 					nowSelectedPos = mainForm.Config.FavoriteList.Count - 1;
-					tabButtons[nowSelectedPos].ButtonStatus = ImageButtonStatus.CHECKED;
-					tabButtons[nowSelectedPos].ForceRedraw();
-					// The new selection's forecast is read and drawn below.
 					isNeedDataUpdate = true;
 				} else {
 					selectedArea = null;
